@@ -60,6 +60,8 @@ public class MyTcpClient
     private void ReceiveData()
     {
         byte[] buffer = new byte[65535];
+        // Kept, so that a later Connect's stream is neither read nor closed by this thread.
+        NetworkStream stream = this.stream;
         try
         {
             int bytesRead;
@@ -79,9 +81,12 @@ public class MyTcpClient
         }
         catch (Exception)
         {
+            // A read error, or a local Disconnect closing the stream under the blocked Read.
+        }
+        // A local Disconnect has already cleared the flag and raised OnDisconnected.
+        if (isConnected && stream == this.stream)
+        {
             Console.WriteLine("Disconnected unexpectedly.");
-            // A local Disconnect closes the stream under the blocked Read, which also ends up
-            // here.
             Disconnect();
         }
     }

@@ -68,6 +68,35 @@ public class NetworkTests
     }
 
     [Fact]
+    public void TcpClientReportsEachDisconnectOnce()
+    {
+        var listener = new TcpListener(IPAddress.Loopback, 47014);
+        listener.Start();
+        var client = new MyTcpClient();
+        int count = 0;
+        var disconnected = new SemaphoreSlim(0);
+        client.OnDisconnected += () => { Interlocked.Increment(ref count); disconnected.Release(); };
+        try
+        {
+            client.Connect("127.0.0.1", 47014);
+            listener.AcceptTcpClient().Close();
+            Assert.True(disconnected.Wait(Wait), "the peer's close was not reported");
+            client.Connect("127.0.0.1", 47014);
+            using (TcpClient peer = listener.AcceptTcpClient())
+            {
+                client.Disconnect();
+                // A second report would come from the receive thread once the Read is unblocked.
+                Thread.Sleep(300);
+            }
+            Assert.Equal(2, count);
+        }
+        finally
+        {
+            listener.Stop();
+        }
+    }
+
+    [Fact]
     public void TcpClientSendWhileNotConnectedOnlyPrints()
     {
         var output = new StringWriter();
