@@ -15,19 +15,18 @@ internal class StringEx
     {
         string result = "";
 
-        // Each unit rounds up by adding 1 to the truncated quotient, even on exact multiples: 1023
-        // gives 1023Byte, 1024 gives 2KB, 1536 gives 2KB.
+        // Each unit rounds up: 1023 gives 1023Byte, 1024 gives 1KB, 1025 and 1536 give 2KB.
         if (size >= (1024 * 1024 * 1024)) // 如果文件大小大于G
         {
-            result = (size / (1024 * 1024 * 1024) + 1).ToString() + "GB";
+            result = ((size + 1024 * 1024 * 1024 - 1) / (1024 * 1024 * 1024)).ToString() + "GB";
         }
         else if (size >= (1024 * 1024)) //如果当前Byte的值大于MB
         {
-            result = (size / (1024 * 1024) + 1).ToString() + "MB";
+            result = ((size + 1024 * 1024 - 1) / (1024 * 1024)).ToString() + "MB";
         }
         else if (size >= 1024) //如果当前Byte的值大于KB
         {
-            result = (size / 1024 + 1).ToString() + "KB";
+            result = ((size + 1024 - 1) / 1024).ToString() + "KB";
         }
         else
         {

@@ -86,8 +86,11 @@ public class StringExTests
     public void SizeToStringRoundsUpToItsUnit()
     {
         Assert.Equal("1023Byte", StringEx.SizeToString(1023));
-        Assert.Equal("2KB", StringEx.SizeToString(1536));
-        Assert.Equal("2MB", StringEx.SizeToString(1536 * 1024));
-        Assert.Equal("2GB", StringEx.SizeToString(1536L * 1024 * 1024));
+        Assert.Equal("1KB", StringEx.SizeToString(1024));
+        Assert.Equal("2KB", StringEx.SizeToString(1025));
+        Assert.Equal("5MB", StringEx.SizeToString(5 * 1024 * 1024));
+        Assert.Equal("2MB", StringEx.SizeToString(1024 * 1024 + 1));
+        Assert.Equal("1GB", StringEx.SizeToString(1024L * 1024 * 1024));
+        Assert.Equal("2GB", StringEx.SizeToString(1024L * 1024 * 1024 + 1));
     }
 }
