@@ -242,7 +242,7 @@ internal class StringEx
     internal static string UnicodeToString(string unicode)
     {
         string returnStr = "";
-        string[] chars = unicode.Split(new char[] { '\\', 'u' });
+        string[] chars = unicode.Split(new string[] { "\\u" }, StringSplitOptions.None);
         int offset = unicode.IndexOf("\\u");
         for (int i = 0; i < chars.Length; i++)
         {

@@ -32,7 +32,8 @@ public class StringExTests
     {
         Assert.Equal("\\u0048\\u0069", StringEx.BytesToUnicode(Encoding.Default.GetBytes("Hi")));
         Assert.Equal("a\\u0020b\\u4E2D", StringEx.StringToUnicode("a b中"));
-        Assert.Equal("中文 ok", StringEx.UnicodeToString("\\u4E2D\\u6587\\u0020ok"));
+        Assert.Equal("run 中文 ok", StringEx.UnicodeToString(StringEx.StringToUnicode("run 中文 ok")));
+        Assert.Equal("value=up", StringEx.UnicodeToString("value\\u003Dup"));
     }
 
     [Fact]
