@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Xunit;
 
-// Dialogs and sockets share Mono's Windows Forms thread state, so the tests run one at a time.
+// A dialog is pressed as the newest open form, so no two tests may show one at the same time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public class NetworkTests
