@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -14,6 +15,8 @@ public class MyTcpServer
 
     // Client management
     private TcpClient client;
+    // Every accepted client still being read, so that StopListening can close them.
+    private List<TcpClient> clients = new List<TcpClient>();
 
     // Events
     public event Action<TcpClient, byte[]> OnDataReceived;
@@ -58,6 +61,9 @@ public class MyTcpServer
 
             // 等待线程结束以避免资源泄露
             listenerThread?.Join();
+            // Closing each accepted client ends its blocked Read, so its thread raises
+            // OnClientDisconnected and exits.
+            lock (clients) clients.ForEach(c => c.Close());
         }
         catch
         {
@@ -76,6 +82,7 @@ public class MyTcpServer
                 // The lambda captures this local, so each thread keeps its own client after the
                 // field is overwritten.
                 TcpClient acceptedClient = client;
+                lock (clients) clients.Add(acceptedClient);
                 OnClientConnected?.Invoke(acceptedClient);
 
                 // Process client communication in a separate thread
@@ -95,11 +102,12 @@ public class MyTcpServer
     /// <param name="client"></param>
     private void HandleClientComm(TcpClient client)
     {
-        NetworkStream stream = client.GetStream();
         byte[] buffer = new byte[65535];
 
         try
         {
+            // Inside the try, as StopListening may close the client before this thread starts.
+            NetworkStream stream = client.GetStream();
             int bytesRead;
             // Read returns 0 when the client closes its side; that and any read error both reach
             // the finally block.
@@ -121,6 +129,7 @@ public class MyTcpServer
             // Raised before Close so handlers can still query the client.
             OnClientDisconnected?.Invoke(client);
             client.Close();
+            lock (clients) clients.Remove(client);
         }
     }
 

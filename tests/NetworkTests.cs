@@ -57,6 +57,10 @@ public class NetworkTests
                 client.Disconnect();
                 Assert.True(disconnected.TryTake(out _, Wait));
             }
+            client.Connect("127.0.0.1", 47011);
+            Assert.True(connected.TryTake(out _, Wait));
+            Stop(server);
+            Assert.True(disconnected.TryTake(out _, Wait), "StopListening left a client connected");
         }
         finally
         {
