@@ -63,8 +63,8 @@ using System.Threading;
             _isReceiving = false;
             if (_receiveThread != null && _receiveThread.IsAlive)
             {
-                // Clearing the flag does not wake a blocked Receive, so the wait is capped at 100
-                // ms and the thread may outlive this call.
+                // The thread sees the cleared flag within one 100 ms Poll; the wait is capped at
+                // 100 ms, so a handler still running may outlive this call.
                 _receiveThread.Join(100); // Wait for the thread to exit
             }
             Console.WriteLine("UDP client stopped receiving data");
@@ -72,10 +72,16 @@ using System.Threading;
 
         private void ReceiveData()
         {
-            while (_isReceiving)
+            // A thread that outlived StopReceiving leaves once StartReceiving has begun another.
+            while (_isReceiving && _receiveThread == Thread.CurrentThread)
             {
                 try
                 {
+                    // Poll returns at least every 100 ms, and the loop's condition is checked again
+                    // before a datagram is taken, so one that comes after StopReceiving stays queued.
+                    if (!_udpClient.Client.Poll(100 * 1000, SelectMode.SelectRead)
+                        || !_isReceiving || _receiveThread != Thread.CurrentThread) continue;
+
                     // Initialize with Any but it will be overwritten by the Receive method
                     IPEndPoint remoteEP = new IPEndPoint(IPAddress.Any, 0);
 
@@ -238,7 +244,8 @@ using System.Threading;
 
         private void ReceiveData()
         {
-            while (_isRunning)
+            // A thread that outlived Stop leaves once Start has begun another.
+            while (_isRunning && _receiveThread == Thread.CurrentThread)
             {
                 try
                 {

@@ -199,6 +199,13 @@ public class NetworkTests
                 Assert.Equal(47021, reply.RemoteEndPoint.Port);
             }
             client.StopReceiving();
+            // A thread left blocked in Receive would still raise the reply to this.
+            client.Send(new byte[] { 4 });
+            Assert.False(atClient.TryTake(out _, 300), "a datagram was raised after StopReceiving");
+            client.StartReceiving();
+            MyUdpClient.DataReceivedEventArgs late;
+            Assert.True(atClient.TryTake(out late, Wait));
+            Assert.Equal(new byte[] { 4 }, late.Data);
         }
     }
 
