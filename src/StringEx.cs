@@ -231,8 +231,7 @@ internal class StringEx
                 returnStr += string.Format("\\u{0:X4}", (int)text[i]);
             }
         }
-        // Two adjacent backslashes in the result collapse to one.
-        return returnStr.Replace("\\\\", "\\");
+        return returnStr;
     }
     /// <summary>
     /// Unicode转字符串
@@ -260,7 +259,7 @@ internal class StringEx
                         {
                             string tmp = chars[i].Substring(0, 4);   //当作ascii码处理
                             // If the first four characters are not hex this throws, and the catch
-                            // drops the whole piece.
+                            // keeps the piece as written.
                             string r = ""; r += (char)int.Parse(tmp, NumberStyles.HexNumber);   //还原为原始字符
                             returnStr += r;
 
@@ -278,6 +277,7 @@ internal class StringEx
             }
             catch
             {
+                returnStr += "\\u" + chars[i];
             }
         }
 
