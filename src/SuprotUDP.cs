@@ -63,8 +63,8 @@ using System.Threading;
             _isReceiving = false;
             if (_receiveThread != null && _receiveThread.IsAlive)
             {
-                // The thread sees the cleared flag within one 100 ms Poll; the wait is capped at
-                // 100 ms, so a handler still running may outlive this call.
+                // The thread sees the cleared flag after its current Poll or handler; the wait is
+                // capped at 100 ms, so it may outlive this call, but it takes no more datagrams.
                 _receiveThread.Join(100); // Wait for the thread to exit
             }
             Console.WriteLine("UDP client stopped receiving data");
