@@ -224,7 +224,7 @@ internal class StringEx
             if (text[i] > 32 && text[i] < 127)//判断是不是ASCII码
             {
 
-                returnStr += "" + text[i];
+                returnStr += text[i];
             }
             else
             {
@@ -260,8 +260,7 @@ internal class StringEx
                             string tmp = chars[i].Substring(0, 4);   //当作ascii码处理
                             // If the first four characters are not hex this throws, and the catch
                             // keeps the piece as written.
-                            string r = ""; r += (char)int.Parse(tmp, NumberStyles.HexNumber);   //还原为原始字符
-                            returnStr += r;
+                            returnStr += (char)int.Parse(tmp, NumberStyles.HexNumber);   //还原为原始字符
 
                             if (chars[i].Length > 4)
                                 returnStr += chars[i].Substring(4, chars[i].Length - 4);
