@@ -163,7 +163,7 @@ internal class StringEx
         try
         {
             // Spaces are dropped first, so "0A ff" and "0Aff" both give {0x0A, 0xFF}.
-            hexString = hexString.Replace(" ", "").Replace(" ", "");
+            hexString = hexString.Replace(" ", "");
             // An odd length gets a trailing space, making the last pair unparsable, so "ABC"
             // yields null rather than a partial array.
             if ((hexString.Length % 2) != 0)
