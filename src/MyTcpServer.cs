@@ -43,7 +43,7 @@ public class MyTcpServer
         }
         catch (Exception ex)
         {
-            FormDialog.ShowError (ex.Message.ToString ());
+            FormDialog.ShowError (ex.Message);
         }
     }
 
